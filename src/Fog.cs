@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Darkens fog particles near the camera and removes those that fade fully.
+/// </summary>
+[System.Serializable]
+public class Fog : MonoBehaviour
+{
+    public Transform relativeCamera;
+    public float startFadeDistance = 5;
+
+    public void Start()
+    {
+
+    }
+
+    public void Update()
+    {
+        ParticleSystem ps = (ParticleSystem)GetComponent(typeof(ParticleSystem));
+
+        // At most 1000 particles are read; more are ignored.
+        ParticleSystem.Particle[] m_Particles = new ParticleSystem.Particle[1000];
+
+        int particleCount = ps.GetParticles(m_Particles);
+
+        for (int i = 0; i < particleCount; i++)
+        {
+            ParticleSystem.Particle particle = m_Particles[i];
+
+            float dist = Vector3.Distance(particle.position, relativeCamera.position);
+            if (dist < startFadeDistance)
+            {
+                // Brightness scales with distance, e.g. half the fade distance gives half the red
+                // value, then mapped to 0 to 1.
+                float fadeColorValue = Mathf.Lerp(0, (float)particle.color.r, dist / startFadeDistance) / 255;
+                if (fadeColorValue == 0)
+                    particle.lifetime = (float)0;
+                else
+                    particle.color = (Color32)new Color(fadeColorValue, fadeColorValue, fadeColorValue);
+            }
+
+            m_Particles[i] = particle;
+        }
+
+        ps.SetParticles(m_Particles, particleCount);
+    }
+}

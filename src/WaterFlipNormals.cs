@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// Flips the water's y scale while the camera is underwater so the surface faces down.
+/// </summary>
+[System.Serializable]
+public class WaterFlipNormals : MonoBehaviour
+{
+    public CameraWaterFog cameraScript;
+    public bool underwater;
+    public bool underwater_NeedsUpdate;
+
+    public void Start()
+    {
+
+    }
+
+    public void Update()
+    {
+        if (cameraScript == null)
+            cameraScript = (CameraWaterFog)GameObject.FindGameObjectWithTag("MainCamera").GetComponent(typeof(CameraWaterFog));
+        if (cameraScript != null)
+        {
+            if (cameraScript.IsUnderwater() && !underwater)
+            {
+                underwater = true;
+
+                // A scale change happens only on a state change.
+                underwater_NeedsUpdate = true;
+            }
+            if (!cameraScript.IsUnderwater() && underwater)
+            {
+                underwater = false;
+
+                underwater_NeedsUpdate = true;
+            }
+        }
+
+        if (underwater_NeedsUpdate)
+        {
+            if (underwater)
+            {
+                float yScale = -1f;
+                Vector3 vScale = transform.localScale;
+                vScale.y = yScale = -1f;
+                transform.localScale = vScale;
+                underwater_NeedsUpdate = false;
+            }
+            else
+            {
+                float yScale = 1f;
+                Vector3 vScale = transform.localScale;
+                vScale.y = yScale = 1f;
+                transform.localScale = vScale;
+                underwater_NeedsUpdate = false;
+            }
+        }
+    }
+}
