@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Copies another filter's mesh reference each frame; only the field changes, not the filter.
+/// Copies another filter's mesh to this object's filter and collider each frame.
 /// </summary>
 [System.Serializable]
 public class CopyMesh : MonoBehaviour
@@ -18,5 +18,7 @@ public class CopyMesh : MonoBehaviour
     {
         thisMesh = otherMesh.mesh;
         MeshCollider thisCollider = GetComponent<MeshCollider>();
+        ((MeshFilter)GetComponent(typeof(MeshFilter))).sharedMesh = thisMesh;
+        thisCollider.sharedMesh = thisMesh;
     }
 }
