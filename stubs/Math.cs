@@ -95,7 +95,7 @@ namespace UnityEngine
                 low = N.Vector3.Min(low, point);
                 high = N.Vector3.Max(high, point);
             }
-            return low.X > high.X ? new Bounds() : new Bounds((low + high) / 2, high - low);
+            return new Bounds((low + high) / 2, high - low);
         }
     }
 
