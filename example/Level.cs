@@ -46,8 +46,10 @@ public class Level
 
         level.fog = new GameObject("Fog");
         level.fog.transform.position = new Vector3(0, 2, 40);
-        Color32 white = new Color32(200, 200, 200, 255);
-        level.fog.AddComponent<ParticleSystem>().SetParticles(new[]
+        Color32 white = new Color32(200, 200, 200, 128);
+        ParticleSystem particles = level.fog.AddComponent<ParticleSystem>();
+        particles.startColor = new Color(200 / 255f, 200 / 255f, 200 / 255f);
+        particles.SetParticles(new[]
         {
             new ParticleSystem.Particle { position = new Vector3(0, 2, 39), color = white, lifetime = 10 },
             new ParticleSystem.Particle { position = new Vector3(0, 2, 37), color = white, lifetime = 10 },
@@ -73,7 +75,7 @@ public class Level
         bodyRenderer.sharedMesh = Plane("Body", 2, 2);
         Material skin = new Material { mainTexture = new Texture { name = "Skin" } };
         skin.SetTexture("_BumpMap", new Texture { name = "Skin Normals" });
-        bodyRenderer.sharedMaterials = new[] { skin };
+        bodyRenderer.sharedMaterials = new[] { skin, new Material { mainTexture = new Texture { name = "Armour" } } };
         level.body.AddComponent<TrianglesDelete>().bodyRenderer = bodyRenderer;
         level.body.AddComponent<mipmap2>();
         Transform armourBounds = Child(level.body.transform, "Armour Bounds", new Vector3(0.5f, 0, 0));

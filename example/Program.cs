@@ -21,7 +21,8 @@ Print($"TrianglesDelete: {originalBody.name} keeps {originalBody.triangles.Lengt
     + $"{level.body.GetComponent<SkinnedMeshRenderer>().sharedMesh.name} with {level.body.GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles.Length / 3}; "
     + $"bounds left: {level.body.GetComponentsInChildren<TrianglesDeleteBounds>(true).Length}, TrianglesDelete left: {level.body.GetComponent<TrianglesDelete>() != null}");
 Material skin = level.body.GetComponent<Renderer>().sharedMaterials[0];
-Print($"mipmap2: main texture bias {skin.mainTexture.mipMapBias}, _BumpMap bias {skin.GetTexture("_BumpMap").mipMapBias}");
+Print($"mipmap2: main texture bias {skin.mainTexture.mipMapBias}, _BumpMap bias {skin.GetTexture("_BumpMap").mipMapBias}; "
+    + $"armour (no _BumpMap) bias {level.body.GetComponent<Renderer>().sharedMaterials[1].mainTexture.mipMapBias}");
 Print($"HideCursor: visible {Cursor.visible}, {Cursor.lockState}");
 Print($"WaterAreas: {Host.objects.First(o => o.name == "Water Areas").GetComponent<WaterAreas>().areas.Length} area, "
     + $"min {Host.objects.First(o => o.name == "Water Areas").GetComponent<WaterAreas>().areas[0].bounds.min}");
@@ -46,7 +47,7 @@ foreach ((string where, Vector3 position) in new[] { ("above the water", new Vec
 }
 
 camera.position = new Vector3(0, 2, 37);
-Run("camera in the fog", 1);
+Run("camera in the fog", 2);
 Print($"DisableParticleDistance: playing {level.fog.GetComponent<ParticleSystem>().isPlaying}; Fog: {Particles()}");
 Host.PressKey(KeyCode.R);
 Run("reset key R", 1);
@@ -104,5 +105,5 @@ string Particles()
 {
     ParticleSystem.Particle[] particles = new ParticleSystem.Particle[10];
     int count = level.fog.GetComponent<ParticleSystem>().GetParticles(particles);
-    return $"{count} particles, " + string.Join(", ", particles.Take(count).Select(p => $"{p.position} grey {p.color.r}"));
+    return $"{count} particles, " + string.Join(", ", particles.Take(count).Select(p => $"{p.position} grey {p.color.r} alpha {p.color.a}"));
 }

@@ -31,12 +31,12 @@ public class Fog : MonoBehaviour
             if (dist < startFadeDistance)
             {
                 // Brightness scales with distance, e.g. half the fade distance gives half the red
-                // value, then mapped to 0 to 1.
-                float fadeColorValue = Mathf.Lerp(0, (float)particle.color.r, dist / startFadeDistance) / 255;
+                // value of the system's start colour.
+                float fadeColorValue = Mathf.Lerp(0, ps.startColor.r, dist / startFadeDistance);
                 if (fadeColorValue == 0)
                     particle.lifetime = (float)0;
                 else
-                    particle.color = (Color32)new Color(fadeColorValue, fadeColorValue, fadeColorValue);
+                    particle.color = (Color32)new Color(fadeColorValue, fadeColorValue, fadeColorValue, particle.color.a / 255f);
             }
 
             m_Particles[i] = particle;

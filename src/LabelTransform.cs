@@ -29,6 +29,8 @@ public class LabelTransform : MonoBehaviour
         position.y = (1 - worldToViewportPoint.y) * Screen.height + offsetScreen.y;
         position.width = 300;
         position.height = 100;
-        GUI.Label(position, text);
+        // A point behind the camera has a negative depth and is not drawn.
+        if (worldToViewportPoint.z > 0)
+            GUI.Label(position, text);
     }
 }

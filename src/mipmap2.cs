@@ -13,9 +13,11 @@ public class mipmap2 : MonoBehaviour
         for (int i = 0; i < GetComponent<Renderer>().sharedMaterials.Length; i++)
         {
             // Shared textures are changed, so every user of them sees the bias.
-            GetComponent<Renderer>().sharedMaterials[i].mainTexture.mipMapBias = mipmap;
+            if (GetComponent<Renderer>().sharedMaterials[i].mainTexture != null)
+                GetComponent<Renderer>().sharedMaterials[i].mainTexture.mipMapBias = mipmap;
             Texture texture = GetComponent<Renderer>().sharedMaterials[i].GetTexture("_BumpMap");
-            texture.mipMapBias = mipmap;
+            if (texture != null)
+                texture.mipMapBias = mipmap;
             GetComponent<Renderer>().sharedMaterials[i].SetTexture("_BumpMap", texture);
         }
     }

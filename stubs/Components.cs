@@ -152,6 +152,8 @@ namespace UnityEngine
 
         List<Particle> particles = new List<Particle>();
 
+        public Color startColor = Color.white;
+
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }

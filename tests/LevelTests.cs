@@ -125,11 +125,13 @@ public class LevelTests
         Assert.False(particles.isPlaying);
         level.camera.transform.position = new Vector3(0, 2, 37);
         Frame();
+        Frame();
         Assert.True(particles.isPlaying);
         ParticleSystem.Particle[] left = new ParticleSystem.Particle[10];
         Assert.Equal(2, particles.GetParticles(left));
-        // 2 of 5 units away keeps 2/5 of the grey 200; the one at the camera is gone.
+        // 2 of 5 units away keeps 2/5 of the grey 200, frame after frame, and its alpha; the one at the camera is gone.
         Assert.Equal(new byte[] { 80, 200 }, left.Take(2).Select(p => p.color.r));
+        Assert.Equal(new byte[] { 128, 128 }, left.Take(2).Select(p => p.color.a));
         level.camera.transform.position = new Vector3(0, 2, 0);
         Frame();
         Assert.False(particles.isPlaying);
@@ -223,5 +225,7 @@ public class LevelTests
         Material skin = level.body.GetComponent<Renderer>().sharedMaterials[0];
         Assert.Equal(-0.5f, skin.mainTexture.mipMapBias);
         Assert.Equal(-0.5f, skin.GetTexture("_BumpMap").mipMapBias);
+        // The armour material has no bump map; its main texture still gets the bias.
+        Assert.Equal(-0.5f, level.body.GetComponent<Renderer>().sharedMaterials[1].mainTexture.mipMapBias);
     }
 }
