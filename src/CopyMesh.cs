@@ -11,14 +11,14 @@ public class CopyMesh : MonoBehaviour
 
     public void Start()
     {
-        thisMesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
+        thisMesh = GetComponent<MeshFilter>().mesh;
     }
 
     public void Update()
     {
         thisMesh = otherMesh.mesh;
         MeshCollider thisCollider = GetComponent<MeshCollider>();
-        ((MeshFilter)GetComponent(typeof(MeshFilter))).sharedMesh = thisMesh;
+        GetComponent<MeshFilter>().sharedMesh = thisMesh;
         thisCollider.sharedMesh = thisMesh;
     }
 }

@@ -16,7 +16,7 @@ public class CreateFloor : MonoBehaviour
     public void Start()
     {
 
-        MeshFilter meshFilter = GetComponent<MeshFilter>() as MeshFilter;
+        MeshFilter meshFilter = GetComponent<MeshFilter>();
         float width = meshFilter.mesh.bounds.extents.x * 2;
         Vector2 bounds = new Vector2(width, (meshFilter.mesh.bounds.extents.z * 2));
 
@@ -31,14 +31,14 @@ public class CreateFloor : MonoBehaviour
             for (int j = 0; j < duplicates.x; j++)
             {
                 // Grid is centred on the origin, e.g. 5 tiles 10 wide start at x = -25.
-                GameObject tempPlane = (GameObject)Object.Instantiate(gameObject, new Vector3((j * bounds.x) - duplicates.x * 0.5F * bounds.x, 0, (i * bounds.y) - duplicates.y * 0.5F * bounds.y), Quaternion.identity);
+                GameObject tempPlane = Object.Instantiate(gameObject, new Vector3((j * bounds.x) - duplicates.x * 0.5F * bounds.x, 0, (i * bounds.y) - duplicates.y * 0.5F * bounds.y), Quaternion.identity);
                 // The copy's floor script is removed so clones do not tile again.
                 Destroy(tempPlane.GetComponent<CreateFloor>());
                 tempPlane.transform.parent = transform.parent;
 
                 if (hasWater[j, i])
                 {
-                    Transform tempWater = (Transform)Object.Instantiate(waterPrefab, tempPlane.transform.position, tempPlane.transform.rotation);
+                    Transform tempWater = Object.Instantiate(waterPrefab, tempPlane.transform.position, tempPlane.transform.rotation);
                     tempWater.parent = transform.parent;
 
                     // Water tiles are lowered by one tile width.
@@ -50,7 +50,7 @@ public class CreateFloor : MonoBehaviour
                     // Each wall is added only toward a dry neighbour inside the grid.
                     if (i < duplicates.y - 1 && !hasWater[j, i + 1])
                     {
-                        GameObject sidePlane1 = (GameObject)Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
+                        GameObject sidePlane1 = Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
 
                         sidePlane1.transform.Rotate(-90, 0, 0);
                         // The wall is lifted and pushed half a tile so it stands on the edge.
@@ -63,7 +63,7 @@ public class CreateFloor : MonoBehaviour
 
                     if (i > 0 && !hasWater[j, i - 1])
                     {
-                        GameObject sidePlane2 = (GameObject)Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
+                        GameObject sidePlane2 = Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
 
                         sidePlane2.transform.Rotate(90, 0, 0);
                         sidePlane2.transform.position = sidePlane2.transform.position + new Vector3(0, bounds.x * 0.5F, -bounds.x * 0.5F);
@@ -75,7 +75,7 @@ public class CreateFloor : MonoBehaviour
 
                     if (j > 0 && !hasWater[j - 1, i])
                     {
-                        GameObject sidePlane3 = (GameObject)Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
+                        GameObject sidePlane3 = Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
 
                         sidePlane3.transform.Rotate(90, 90, 0);
                         sidePlane3.transform.position = sidePlane3.transform.position + new Vector3(-bounds.x * 0.5F, bounds.x * 0.5F, 0);
@@ -87,7 +87,7 @@ public class CreateFloor : MonoBehaviour
 
                     if (j < duplicates.x - 1 && !hasWater[j + 1, i])
                     {
-                        GameObject sidePlane4 = (GameObject)Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
+                        GameObject sidePlane4 = Object.Instantiate(tempPlane, tempPlane.transform.position, tempPlane.transform.rotation);
 
                         sidePlane4.transform.Rotate(90, -90, 0);
                         sidePlane4.transform.position = sidePlane4.transform.position + new Vector3(bounds.x * 0.5F, bounds.x * 0.5F, 0);
@@ -111,7 +111,7 @@ public class CreateFloor : MonoBehaviour
     /// </summary>
     public void DisplaceVertices(GameObject plane)
     {
-        MeshFilter meshFilter = (MeshFilter)plane.GetComponent(typeof(MeshFilter));
+        MeshFilter meshFilter = plane.GetComponent<MeshFilter>();
 
         Vector3[] vertices = meshFilter.mesh.vertices;
         Matrix4x4 localToWorld = plane.transform.localToWorldMatrix;

@@ -16,7 +16,7 @@ public class Fog : MonoBehaviour
 
     public void Update()
     {
-        ParticleSystem ps = (ParticleSystem)GetComponent(typeof(ParticleSystem));
+        ParticleSystem ps = GetComponent<ParticleSystem>();
 
         // At most 1000 particles are read; more are ignored.
         ParticleSystem.Particle[] m_Particles = new ParticleSystem.Particle[1000];
@@ -34,9 +34,9 @@ public class Fog : MonoBehaviour
                 // value of the system's start colour.
                 float fadeColorValue = Mathf.Lerp(0, ps.startColor.r, dist / startFadeDistance);
                 if (fadeColorValue == 0)
-                    particle.lifetime = (float)0;
+                    particle.lifetime = 0;
                 else
-                    particle.color = (Color32)new Color(fadeColorValue, fadeColorValue, fadeColorValue, particle.color.a / 255f);
+                    particle.color = new Color(fadeColorValue, fadeColorValue, fadeColorValue, particle.color.a / 255f);
             }
 
             m_Particles[i] = particle;

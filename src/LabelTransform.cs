@@ -18,7 +18,7 @@ public class LabelTransform : MonoBehaviour
 
     public void Start()
     {
-        relativeCamComponent = (Camera)((Component)relativeCamera).GetComponent(typeof(Camera));
+        relativeCamComponent = relativeCamera.GetComponent<Camera>();
     }
 
     public void OnGUI()

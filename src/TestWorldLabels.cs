@@ -28,13 +28,13 @@ public class TestWorldLabels : MonoBehaviour
     {
         if(sword.parent != null)
         {
-            LabelTransform swordHasLabel = (LabelTransform)((Component)sword).GetComponent(typeof(LabelTransform));
+            LabelTransform swordHasLabel = sword.GetComponent<LabelTransform>();
             if(swordHasLabel != null)
                 Destroy(swordHasLabel);
 
             if(!warriorHasLabel)
             {
-                warriorLabel = (LabelTransform)((Component)warrior).gameObject.AddComponent(typeof(LabelTransform));
+                warriorLabel = warrior.gameObject.AddComponent<LabelTransform>();
                 warriorLabel.text = "Click and hold left mouse button to perform a continuous attack.";
                 warriorLabel.offsetWorld = new Vector3(0, 1.8F, 0);
                 warriorLabel.relativeCamera = relativeCamera;

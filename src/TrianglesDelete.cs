@@ -19,7 +19,7 @@ public class TrianglesDelete : MonoBehaviour
     public void Start()
     {
 
-        RestoreTriangles restorer = (RestoreTriangles)gameObject.AddComponent(typeof(RestoreTriangles));
+        RestoreTriangles restorer = gameObject.AddComponent<RestoreTriangles>();
         restorer.meshRenderer = bodyRenderer;
         restorer.originalMesh = bodyRenderer.sharedMesh;
 
@@ -108,7 +108,7 @@ public class TrianglesDelete : MonoBehaviour
         for (int j = 0; j < bodyMesh.triangles.Length; j += 3)
         {
             // Triangles whose flag is set are left out of the rebuilt index list.
-            if (!deleteTriangles[Mathf.FloorToInt((float)(j / 3))])
+            if (!deleteTriangles[j / 3])
             {
                 getTriangles.Push(bodyMesh.triangles[j]);
                 getTriangles.Push(bodyMesh.triangles[j + 1]);

@@ -18,7 +18,7 @@ public class WaterFlipNormals : MonoBehaviour
     public void Update()
     {
         if (cameraScript == null)
-            cameraScript = (CameraWaterFog)GameObject.FindGameObjectWithTag("MainCamera").GetComponent(typeof(CameraWaterFog));
+            cameraScript = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<CameraWaterFog>();
         if (cameraScript != null)
         {
             if (cameraScript.IsUnderwater() && !underwater)

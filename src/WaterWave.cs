@@ -13,7 +13,7 @@ public class WaterWave : MonoBehaviour
 
     public void Start()
     {
-        mesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
+        mesh = GetComponent<MeshFilter>().mesh;
         // Waves always start from the original vertices, so offsets do not build up.
         defaultVertices = mesh.vertices.Clone() as Vector3[];
     }

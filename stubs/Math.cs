@@ -106,7 +106,6 @@ namespace UnityEngine
 
         public static float Cos(float f) => MathF.Cos(f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
-        public static int FloorToInt(float f) => (int)MathF.Floor(f);
     }
 
     public struct Color
