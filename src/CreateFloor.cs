@@ -42,9 +42,8 @@ public class CreateFloor : MonoBehaviour
                     tempWater.parent = transform.parent;
 
                     // Water tiles are lowered by one tile width.
-                    float f = tempPlane.transform.position.y - bounds.x;
                     Vector3 v = tempPlane.transform.position;
-                    v.y = f;
+                    v.y -= bounds.x;
                     tempPlane.transform.position = v;
 
                     // Each wall is added only toward a dry neighbour inside the grid.

@@ -31,8 +31,7 @@ public class TrianglesDelete : MonoBehaviour
             bodyRenderer.sharedMesh = bodyMesh;
         }
 
-        TrianglesDeleteBounds[] deleteBounds = null;
-        deleteBounds = GetComponentsInChildren<TrianglesDeleteBounds>(true);
+        TrianglesDeleteBounds[] deleteBounds = GetComponentsInChildren<TrianglesDeleteBounds>(true);
 
         if (deleteBounds.Length > 0)
         {
@@ -50,10 +49,9 @@ public class TrianglesDelete : MonoBehaviour
             {
                 defaultBodyTriangles[j] = bodyMesh.triangles[j];
 
-                Vector3 averageTriangle = default(Vector3);
                 // Centre is the mean of the three world-space corners, e.g. corners at x 0, 3, 6
                 // give x 3.
-                averageTriangle = (bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 1]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 2]])) / 3;
+                Vector3 averageTriangle = (bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 1]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 2]])) / 3;
 
                 bool s = false;
 
@@ -82,19 +80,13 @@ public class TrianglesDelete : MonoBehaviour
     /// </summary>
     public bool CheckClone(Mesh checkMesh)
     {
-        bool returnValue = default(bool);
         string checkString = checkMesh.name;
         string cloneString = null;
 
         if (checkString.Length > 7)
             cloneString = checkString.Substring(checkString.Length - 7);
 
-        if (cloneString == "(Clone)")
-            returnValue = true;
-        else
-            returnValue = false;
-
-        return returnValue;
+        return cloneString == "(Clone)";
     }
 
     public void DeleteBodyTriangles()

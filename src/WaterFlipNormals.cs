@@ -40,17 +40,15 @@ public class WaterFlipNormals : MonoBehaviour
         {
             if (underwater)
             {
-                float yScale = -1f;
                 Vector3 vScale = transform.localScale;
-                vScale.y = yScale = -1f;
+                vScale.y = -1f;
                 transform.localScale = vScale;
                 underwater_NeedsUpdate = false;
             }
             else
             {
-                float yScale = 1f;
                 Vector3 vScale = transform.localScale;
-                vScale.y = yScale = 1f;
+                vScale.y = 1f;
                 transform.localScale = vScale;
                 underwater_NeedsUpdate = false;
             }
