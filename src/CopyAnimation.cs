@@ -26,20 +26,20 @@ public class CopyAnimation : MonoBehaviour
 
         // Find name
         string partName = string.Empty;
-        Transform partPart = transform;
+        Transform part = transform;
 
         // Walks up the parents, building a path like "Bip01/Spine/Arm" from the hip down to this
         // bone; an ancestor named "Bip01" must exist or the walk runs off the root.
         while (true)
         {
-            partName = partPart.name + partName;
+            partName = part.name + partName;
 
-            if (partPart.name == "Bip01")// HIP
+            if (part.name == "Bip01")// HIP
             {
                 break;
             }
             partName = "/" + partName;
-            partPart = partPart.parent;
+            part = part.parent;
         }
 
         // Find Pairing Transform

@@ -135,9 +135,9 @@ public class CreateFloor : MonoBehaviour
         meshFilter.mesh.RecalculateNormals();
         meshFilter.mesh.RecalculateBounds();
 
-        MeshCollider mc = plane.GetComponent<MeshCollider>();
+        MeshCollider meshCollider = plane.GetComponent<MeshCollider>();
         // The collider gets the bent mesh so physics matches the visuals.
-        mc.sharedMesh = meshFilter.mesh;
+        meshCollider.sharedMesh = meshFilter.mesh;
     }
 
     public void Update()

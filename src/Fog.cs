@@ -19,13 +19,13 @@ public class Fog : MonoBehaviour
         ParticleSystem ps = GetComponent<ParticleSystem>();
 
         // At most 1000 particles are read; more are ignored.
-        ParticleSystem.Particle[] m_Particles = new ParticleSystem.Particle[1000];
+        ParticleSystem.Particle[] particles = new ParticleSystem.Particle[1000];
 
-        int particleCount = ps.GetParticles(m_Particles);
+        int particleCount = ps.GetParticles(particles);
 
         for (int i = 0; i < particleCount; i++)
         {
-            ParticleSystem.Particle particle = m_Particles[i];
+            ParticleSystem.Particle particle = particles[i];
 
             float dist = Vector3.Distance(particle.position, relativeCamera.position);
             if (dist < startFadeDistance)
@@ -39,9 +39,9 @@ public class Fog : MonoBehaviour
                     particle.color = new Color(fadeColorValue, fadeColorValue, fadeColorValue, particle.color.a / 255f);
             }
 
-            m_Particles[i] = particle;
+            particles[i] = particle;
         }
 
-        ps.SetParticles(m_Particles, particleCount);
+        ps.SetParticles(particles, particleCount);
     }
 }

@@ -28,9 +28,9 @@ public class TestWorldLabels : MonoBehaviour
     {
         if(sword.parent != null)
         {
-            LabelTransform swordHasLabel = sword.GetComponent<LabelTransform>();
-            if(swordHasLabel != null)
-                Destroy(swordHasLabel);
+            LabelTransform swordLabel = sword.GetComponent<LabelTransform>();
+            if(swordLabel != null)
+                Destroy(swordLabel);
 
             if(!warriorHasLabel)
             {

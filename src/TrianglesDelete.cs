@@ -53,13 +53,13 @@ public class TrianglesDelete : MonoBehaviour
                 // give x 3.
                 Vector3 averageTriangle = (bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 1]]) + bodyRenderer.transform.TransformPoint(bodyMesh.vertices[bodyMesh.triangles[j + 2]])) / 3;
 
-                bool s = false;
+                bool insideBounds = false;
 
                 foreach (TrianglesDeleteBounds deleteBound in deleteBounds)
                     if (deleteBound.bounds.Contains(averageTriangle))
-                        s = true;
+                        insideBounds = true;
 
-                deleteTriangles[j / 3] = s;
+                deleteTriangles[j / 3] = insideBounds;
             }
         }
 
@@ -95,19 +95,19 @@ public class TrianglesDelete : MonoBehaviour
         if (deleteTriangles == null)
             return;
 
-        UnityScript.Lang.Array getTriangles = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array keptTriangles = new UnityScript.Lang.Array();
 
         for (int j = 0; j < bodyMesh.triangles.Length; j += 3)
         {
             // Triangles whose flag is set are left out of the rebuilt index list.
             if (!deleteTriangles[j / 3])
             {
-                getTriangles.Push(bodyMesh.triangles[j]);
-                getTriangles.Push(bodyMesh.triangles[j + 1]);
-                getTriangles.Push(bodyMesh.triangles[j + 2]);
+                keptTriangles.Push(bodyMesh.triangles[j]);
+                keptTriangles.Push(bodyMesh.triangles[j + 1]);
+                keptTriangles.Push(bodyMesh.triangles[j + 2]);
             }
         }
 
-        bodyMesh.triangles = getTriangles.ToBuiltin(typeof(int)) as int[];
+        bodyMesh.triangles = keptTriangles.ToBuiltin(typeof(int)) as int[];
     }
 }
